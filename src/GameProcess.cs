@@ -53,7 +53,7 @@ public class GameProcess : MonoBehaviour
 
     static System.Action<bool> jp;
     static System.Action<bool> jq;
-    string leaderboard = "YOUR_LEADERBOARD_ID";
+    string leaderboard = PlayGamesIds.leaderboard_top_scores;
 
     void Start()
     {
@@ -80,7 +80,7 @@ public class GameProcess : MonoBehaviour
 
     public void LoadGame()
     {
-        
+        best.text = "Best score: " + PlayerPrefs.GetInt("Best").ToString();
 
     }
 
