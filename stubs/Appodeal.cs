@@ -1,6 +1,7 @@
 // Stand-in for the Appodeal ad service: no ad network is reached. It prints each ad that it starts,
 // shows or hides.
 using System;
+using System.Linq;
 using AppodealAds.Unity.Common;
 
 namespace AppodealAds.Unity.Api
@@ -29,7 +30,7 @@ namespace AppodealAds.Unity.Common
         public static string Of(int adTypes)
         {
             string[] names = { "interstitial", "banner", "bottom banner" };
-            return string.Join(", ", Array.FindAll(names, n => (adTypes & 1 << Array.IndexOf(names, n)) != 0));
+            return string.Join(", ", names.Where((name, i) => (adTypes & 1 << i) != 0));
         }
     }
 }

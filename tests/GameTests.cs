@@ -76,7 +76,9 @@ public class GameTests : IDisposable
 
     static bool Near(float a, float b) => Math.Abs(a - b) < 0.01f;
 
-    static bool Adjacent(Vector3 a, Vector3 b) => Near(Math.Abs(a.x - b.x) + Math.Abs(a.z - b.z), 1);
+    static float Tiles(Vector3 a, Vector3 b) => Math.Abs(a.x - b.x) + Math.Abs(a.z - b.z);
+
+    static bool Adjacent(Vector3 a, Vector3 b) => Near(Tiles(a, b), 1);
 
     static GameObject[] Traps() => GameObject.FindGameObjectsWithTag("Block").Where(o => o.name == "Trap").ToArray();
 
@@ -182,7 +184,7 @@ public class GameTests : IDisposable
             Block before = path[k - 1];
             Vector3 d = path[k].transform.position - before.transform.position;
             int step = before.blockid == 2 ? 2 : before.blockid == 5 ? 3 : 1;
-            Assert.Equal(step, Math.Abs(d.x) + Math.Abs(d.z), 0.01f);
+            Assert.Equal(step, Tiles(path[k].transform.position, before.transform.position), 0.01f);
             Assert.True(d.x == 0 || d.z == 0);
             if (step > 1)
             {
@@ -230,6 +232,8 @@ public class GameTests : IDisposable
         Assert.True(Find(0).iswork && Cube.canmove);
         Tap(1);
         Assert.Equal("2", game.scoretext.text);
+        Assert.NotNull(GameObject.Find("Block5"));
+        Assert.Null(GameObject.Find("Block6"));
         Assert.True(Find(1).iswork);
     }
 
@@ -259,7 +263,7 @@ public class GameTests : IDisposable
         Block on = WalkUntil(b => b.blockid == 2);
         StepOn(on);
         AssertOn(Find(on.id + 1));
-        Assert.Equal(2, Math.Abs((Find(on.id + 1).transform.position - on.transform.position).x) + Math.Abs((Find(on.id + 1).transform.position - on.transform.position).z), 0.01f);
+        Assert.Equal(2, Tiles(Find(on.id + 1).transform.position, on.transform.position), 0.01f);
     }
 
     [Fact]
