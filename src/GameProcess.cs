@@ -179,10 +179,10 @@ public class GameProcess : MonoBehaviour
                 invisstart[i].GetComponent<Invisibility>().doinvis = false;
             }
             // Destroy with zero delay still removes the old blocks only at the end of the frame.
-            GameObject[] gameObject = GameObject.FindGameObjectsWithTag("Block");
-            for (int i = 0; i < gameObject.Length; i++)
+            GameObject[] blocks = GameObject.FindGameObjectsWithTag("Block");
+            for (int i = 0; i < blocks.Length; i++)
             {
-                Destroy(gameObject[i], 0);
+                Destroy(blocks[i], 0);
             }
             GameObject.Find("Player").transform.position = new Vector3(0, 6, -1);
         }
