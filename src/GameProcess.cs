@@ -51,8 +51,6 @@ public class GameProcess : MonoBehaviour
 
     public int learnstep;
 
-    static System.Action<bool> jp;
-    static System.Action<bool> jq;
     string leaderboard = PlayGamesIds.leaderboard_top_scores;
 
     void Start()
